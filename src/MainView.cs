@@ -37,6 +37,9 @@ namespace YouTubeLiveCommentViewer
 
     class OptionsViewCancelMessage : GalaSoft.MvvmLight.Messaging.MessageBase
     { }
+
+    class ShowFontSelectorViewOkMessage : GalaSoft.MvvmLight.Messaging.MessageBase
+    { }
     /// <summary>
     /// Message and Caption have public setters and no constructor, so either may be left null.
     /// </summary>

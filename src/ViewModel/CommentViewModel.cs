@@ -472,11 +472,12 @@ namespace YouTubeLiveCommentViewer.ViewModel
         /// <param name="options"></param>
         public CommentViewModel(IYouTubeLiveCommentLogData commentData, Options options) : this(options)
         {
+            _impl = new CommentViewModelImpl(commentData, options);
             _commentData = commentData;
             _message = _commentData.MessageItems.ToText();
             _urls = Tools.ExtractUrl(_message);
-            // Log entries carry the avatar as Base64 instead of a URL, so the image is rebuilt
-            // from the stored data and no download happens.
+            // Log entries carry the avatar as Base64, so the shown image is rebuilt from the
+            // stored data; only the impl requests the stored URL, for its own unshown copy.
             _thumbnail = CommentLogger.ToBitmapImage(CommentLogger.FromBase64(commentData.ThumbnailBase64));
         }
 
@@ -581,20 +582,6 @@ namespace YouTubeLiveCommentViewer.ViewModel
         /// <summary>
         /// サムネイル画像をBase64にしたデータを設定
         /// </summary>
-        public IYouTubeLiveCommentLogData LogData => new YouTubeLiveCommentLogData(_commentData.ThumbnailUrl, _commentData.NameItems, _commentData.MessageItems, _commentData.UserId, _commentData.Id, DateTime.Now) { ThumbnailBase64 = CommentLogger.ToBase64(CommentLogger.ToBitmap(Thumbnail)) };
-    }
-
-    /// <summary>
-    /// ログ
-    /// </summary>
-    public class YouTubeLiveCommentLogData : YouTubeLiveCommentProvider.YouTubeLiveCommentData, IYouTubeLiveCommentLogData
-    {
-        public YouTubeLiveCommentLogData(string thumbnailUrl, string name, string message, string user_id, string id, long timestampUsec) : base(thumbnailUrl, name, message, user_id, id, timestampUsec)
-        {
-        }
-        public YouTubeLiveCommentLogData(string thumbnailUrl, IEnumerable<IMessagePart> nameItems, IEnumerable<IMessagePart> messageItems, string user_id, string id, DateTime postDate) : base(thumbnailUrl, nameItems, messageItems, user_id, id, postDate)
-        {
-        }
-        public string ThumbnailBase64 { get; set; }
+        public IYouTubeLiveCommentLogData LogData => new YouTubeLiveCommentLogData(_commentData.ThumbnailUrl, _commentData.NameItems, _commentData.MessageItems, _commentData.UserId, _commentData.Id, _commentData.PostTime) { ThumbnailBase64 = CommentLogger.ToBase64(CommentLogger.ToBitmap(Thumbnail)) };
     }
 }

@@ -21,7 +21,7 @@ namespace YouTubeLiveCommentViewer
     /// options.xml. Values are checked and defaults filled in when the file is read back.
     /// </summary>
     [DataContract]
-    public class Options
+    public class Options : INotifyPropertyChanged
     {
         private Color DEFAULT_FOREGROUND;
         private Color DEFAULT_BACKGROUND;
@@ -754,11 +754,22 @@ namespace YouTubeLiveCommentViewer
 
         /// <summary>
         /// Replaces values that would break the display, such as empty colour strings that would
-        /// make a getter throw, and zero or negative sizes and intervals. Font family, style and
-        /// weight strings are not checked here.
+        /// make a getter throw, and zero or negative sizes and intervals.
         /// </summary>
         private void CheckValidation()
         {
+            if (string.IsNullOrEmpty(this._commentFontFamilyStr))
+            {
+                this.CommentFontFamily = this.DEFAULT_FONTFAMILY;
+            }
+            if (string.IsNullOrEmpty(this._commentFontStyle))
+            {
+                this.CommentFontStyle = this.DEFAULT_FONTSTYLE;
+            }
+            if (string.IsNullOrEmpty(this._commentFontWeight))
+            {
+                this.CommentFontWeight = this.DEFAULT_FONTWEIGHT;
+            }
             if (string.IsNullOrEmpty(this._nameForeColor))
             {
                 this.NameForeColor = this.DEFAULT_NameForeColor;

@@ -29,7 +29,7 @@ namespace YouTubeLiveCommentViewer.ViewModel
 		}
 		public abstract IList<string> Urls { get; }
 		public abstract IEnumerable<IMessagePart> MessageItems { get; }
-		public string MessageStr { get; }
+		public string MessageStr => MessageItems.ToText();
 		public abstract IEnumerable<IMessagePart> NameItems { get; }
 		public abstract string PostTime { get; }
 		public abstract string UserId { get; }

@@ -51,7 +51,7 @@ namespace YouTubeLiveCommentViewer
         private const double DEFAULT_MAINVIEWWIDTH = 522;
         private const double DEFAULT_MainViewTop = 0;
         private const double DEFAULT_MainViewLeft = 0;
-        private const bool Default_IsShowHorizontalcalGridLine = true;
+        private const bool Default_IsShowHorizontalGridLine = true;
         private const bool Default_IsShowVerticalGridLine = true;
         private const bool Default_IsAddingNewCommentTop = false;
         private const pelreria.BrowserCookie.Browser.BrowserType Default_Browser = pelreria.BrowserCookie.Browser.BrowserType.None;
@@ -726,7 +726,7 @@ namespace YouTubeLiveCommentViewer
             VerticalGridLineColor = Default_VerticalGridLineColor;
             SelectedRowColor = Default_SelectedRowColor;
             SelectedRowTextColor = Default_SelectedRowTextColor;
-            IsShowHorizontalGridLine = Default_IsShowHorizontalcalGridLine;
+            IsShowHorizontalGridLine = Default_IsShowHorizontalGridLine;
             IsShowVerticalGridLine = Default_IsShowVerticalGridLine;
             IsAddingNewCommentTop = Default_IsAddingNewCommentTop;
             MessageWidth = Default_MessageWidth;

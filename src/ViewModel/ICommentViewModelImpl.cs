@@ -64,10 +64,10 @@ namespace YouTubeLiveCommentViewer.ViewModel
 				{
 					var wc = new WebClient();
 					wc.CachePolicy = new RequestCachePolicy(RequestCacheLevel.CacheIfAvailable);
-					using (var client = wc)
+					using (wc)
 					{
-						client.Headers[HttpRequestHeader.AcceptEncoding] = "gzip, deflate";
-						return client.DownloadData(url);
+						wc.Headers[HttpRequestHeader.AcceptEncoding] = "gzip, deflate";
+						return wc.DownloadData(url);
 					}
 				});
 			}
